@@ -110,6 +110,16 @@ public class GameController : MonoBehaviour {
         return NumberOfLaps;
     }
 
+    public void EndRace()
+    {
+        // Only the first car to finish ends the race: ShowRestart toggles, so ShowMenu starts once.
+        if (!RaceOver)
+        {
+            RaceOver = true;
+            StartCoroutine(ShowMenu());
+        }
+    }
+
     IEnumerator ShowMenu()
     {
         yield return new WaitForSeconds(3);

@@ -140,5 +140,6 @@ public class RaceProgress : MonoBehaviour {
         TotalLapTime.text = totalTime.ToString("0.00");
         gameObject.SendMessage("DisableControls");
         gameObject.SendMessage("ApplyBreaks");
+        gc.EndRace();
     }
 }
