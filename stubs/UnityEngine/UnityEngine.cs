@@ -38,8 +38,8 @@ public static class Engine
         Each(c => Call(c, "Update"));
         for (int i = 0; i < routines.Count; i++)
         {
-            var (routine, started, wake) = routines[i];
-            if (started == frame || Time.time < wake) continue;
+            var (routine, queued, wake) = routines[i];
+            if (queued == frame || Time.time < wake) continue;
             routines.RemoveAt(i--);
             Resume(routine);
         }
